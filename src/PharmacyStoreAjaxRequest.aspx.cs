@@ -2,6 +2,17 @@ using System;
 using System.Web;
 
 public partial class PharmacyStore_PharmacyStoreAjaxRequest : System.Web.UI.Page {
+    protected void Page_Load(object sender, EventArgs e) {
+        string word = Request.QueryString["word"] ?? "";
+        switch (Request.QueryString["Type"]) {
+            case "GetPOTermsTemplates": GetPOTermsTemplates(word); break;
+            case "GetStoresList": GetStoresList(word, Request.QueryString["MhCode"] ?? "", Request.QueryString["St_Code"] ?? ""); break;
+            case "GetRackList": GetRackList(word); break;
+            case "GetPoPayment": GetPoPayment(word); break;
+            case "GetWorkOrder_Item": GetWorkOrder_Item(word); break;
+        }
+    }
+
     public void GetPOTermsTemplates(string word = "") {
         System.Data.DataTable TermsTemplateList;
         string Criteria;
