@@ -3,7 +3,7 @@ using System.Data;
 namespace Cylaza.Mediware.CAS.Domain {
     public class PharmacyStoreBLL {
         public DataTable GetPOTemplatesNames(string criteria) {
-            return Fill("SELECT PO_SLNO, POC_TEMPLATENAME FROM PO_TERMS_TEMPLATE WHERE " + criteria);
+            return Fill(new Npgsql.NpgsqlCommand("SELECT PO_SLNO, POC_TEMPLATENAME FROM PO_TERMS_TEMPLATE WHERE " + criteria));
         }
 
         public DataTable GetStore(string MhCode, string StCode, string criteria) {
@@ -37,10 +37,6 @@ namespace Cylaza.Mediware.CAS.Domain {
             Npgsql.NpgsqlCommand cmd = new Npgsql.NpgsqlCommand(sql);
             cmd.Parameters.AddWithValue("word", "%" + word.ToUpper() + "%");
             return Fill(cmd);
-        }
-
-        private DataTable Fill(string sql) {
-            return Fill(new Npgsql.NpgsqlCommand(sql));
         }
 
         private DataTable Fill(Npgsql.NpgsqlCommand cmd) {
