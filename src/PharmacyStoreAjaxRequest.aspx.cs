@@ -36,7 +36,7 @@ public partial class PharmacyStore_PharmacyStoreAjaxRequest : System.Web.UI.Page
             }
             else {
                 strName.AppendLine("<Ul>");
-                strName.AppendLine("<li><a><span style='color:red'>No Data Found</span></a><li>");
+                strName.AppendLine("<li><a><span style='color:red'>No Data Found</span></a></li>");
                 strName.AppendLine("</Ul>");
             }
 
@@ -95,7 +95,7 @@ public partial class PharmacyStore_PharmacyStoreAjaxRequest : System.Web.UI.Page
             }
             else {
                 strName.AppendLine("<Ul>");
-                strName.AppendLine("<li><a><span style='color:red'>No Data Found</span></a><li>");
+                strName.AppendLine("<li><a><span style='color:red'>No Data Found</span></a></li>");
                 strName.AppendLine("</Ul>");
             }
 
@@ -124,7 +124,7 @@ public partial class PharmacyStore_PharmacyStoreAjaxRequest : System.Web.UI.Page
             }
             else {
                 strName.AppendLine("<Ul>");
-                strName.AppendLine("<li><a><span style='color:red'>No Data Found</span></a><li>");
+                strName.AppendLine("<li><a><span style='color:red'>No Data Found</span></a></li>");
                 strName.AppendLine("</Ul>");
             }
 
