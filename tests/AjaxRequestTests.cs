@@ -23,16 +23,16 @@ public class AjaxRequestTests {
 
     [Fact]
     public void POTermsTemplatesListsTheMatchingNames() {
-        object slno = Insert("INSERT INTO PO_TERMS_TEMPLATE (POC_TEMPLATENAME) VALUES (@v) RETURNING PO_SLNO", "Net 30 " + word);
-        Assert.Contains("InsertForm('Net 30 " + word + "','" + slno + "');\">Net 30 " + Red + word + "</span></a></li>", Get("Type=GetPOTermsTemplates&word=" + word));
+        object slno = Insert("INSERT INTO PO_TERMS_TEMPLATE (POC_TEMPLATENAME) VALUES (@v) RETURNING PO_SLNO", "O'Neil & \"Net 30\" " + word);
+        Assert.Contains("InsertForm('O\\u0027Neil &amp; \\&quot;Net 30\\&quot; " + word + "','" + slno + "');\">O&#39;Neil &amp; &quot;Net 30&quot; " + Red + word + "</span></a></li>", Get("Type=GetPOTermsTemplates&word=" + word));
     }
 
     [Fact]
     public void StoresListMatchesTheWordAndMhCodeNarrowsIt() {
-        object main = Insert("INSERT INTO PHARMACY_STORE (MH_CODE, PSC_DESC) VALUES (1, @v) RETURNING ST_CODE", "Main " + word);
+        object main = Insert("INSERT INTO PHARMACY_STORE (MH_CODE, PSC_DESC) VALUES (1, @v) RETURNING ST_CODE", "Main \"A\" & " + word);
         object branch = Insert("INSERT INTO PHARMACY_STORE (MH_CODE, PSC_DESC) VALUES (2, @v) RETURNING ST_CODE", "Branch " + word);
         string all = Get("Type=GetStoresList&word=" + word);
-        Assert.Contains("SelectStore('Main " + word + "','" + main + "');\">Main " + Red + word.ToUpper() + "</span></a></li>", all);
+        Assert.Contains("SelectStore('Main \\&quot;A\\&quot; &amp; " + word + "','" + main + "');\">Main &quot;A&quot; &amp; " + Red + word.ToUpper() + "</span></a></li>", all);
         Assert.Contains("SelectStore('Branch " + word + "','" + branch + "')", all);
         string narrowed = Get("Type=GetStoresList&MhCode=2&word=" + word);
         Assert.Contains("SelectStore('Branch " + word + "','" + branch + "')", narrowed);
@@ -41,9 +41,9 @@ public class AjaxRequestTests {
 
     [Fact]
     public void RackListCutsLongNames() {
-        object code = Insert("INSERT INTO RACK (RKC_DESC) VALUES (@v) RETURNING RK_CODE", "top shelf " + word + " beside the window of the cold room");
-        string proper = "Top Shelf " + char.ToUpper(word[0]) + word.Substring(1);
-        Assert.Contains("InsertRack('" + proper + " Beside The Window Of The Cold Room','" + code + "');\">Top Shelf " + Red + word + "</span> Beside The Window Of The Col...</a></li>", Get("Type=GetRackList&word=" + word));
+        object code = Insert("INSERT INTO RACK (RKC_DESC) VALUES (@v) RETURNING RK_CODE", "top <shelf> " + word + " beside the window of the cold room");
+        string proper = "Top \\u003cShelf\\u003e " + char.ToUpper(word[0]) + word.Substring(1);
+        Assert.Contains("InsertRack('" + proper + " Beside The Window Of The Cold Room','" + code + "');\">Top &lt;Shelf&gt; " + Red + word + "</span> Beside The Window Of The C...</a></li>", Get("Type=GetRackList&word=" + word));
     }
 
     [Fact]
@@ -54,8 +54,8 @@ public class AjaxRequestTests {
 
     [Fact]
     public void WorkOrderItemListsTheMatchingItems() {
-        object code = Insert("INSERT INTO WORK_ORDER_ITEM (ITC_DESC) VALUES (@v) RETURNING IT_CODE", "Paracetamol " + word);
-        Assert.Contains("SelectMedicine('Paracetamol " + word + "','" + code + "');\">Paracetamol " + Red + word + "</span></a>", Get("Type=GetWorkOrder_Item&word=" + word));
+        object code = Insert("INSERT INTO WORK_ORDER_ITEM (ITC_DESC) VALUES (@v) RETURNING IT_CODE", "Paracetamol \"500\" (" + word + ")");
+        Assert.Contains("SelectMedicine('Paracetamol \\&quot;500\\&quot; (" + word + ")','" + code + "');\">Paracetamol &quot;500&quot; " + Red + "(" + word + "</span>)</a>", Get("Type=GetWorkOrder_Item&word=(" + word));
     }
 
     [Fact]
@@ -71,15 +71,14 @@ public class AjaxRequestTests {
     public void AnApostropheInTheWordIsEscapedNotAnError() {
         object slno = Insert("INSERT INTO PO_TERMS_TEMPLATE (POC_TEMPLATENAME) VALUES (@v) RETURNING PO_SLNO", "O'" + word);
         object code = Insert("INSERT INTO PHARMACY_STORE (MH_CODE, PSC_DESC) VALUES (1, @v) RETURNING ST_CODE", "O'" + word);
-        Assert.Contains("InsertForm('O''" + word + "','" + slno + "')", Get("Type=GetPOTermsTemplates&word=o'" + word));
-        Assert.Contains("SelectStore('O\\'" + word + "','" + code + "')", Get("Type=GetStoresList&word=o'" + word));
+        Assert.Contains("InsertForm('O\\u0027" + word + "','" + slno + "')", Get("Type=GetPOTermsTemplates&word=o'" + word));
+        Assert.Contains("SelectStore('O\\u0027" + word + "','" + code + "')", Get("Type=GetStoresList&word=o'" + word));
     }
 
     [Fact]
     public void ALookUpThatThrowsIsLoggedThroughGenFunction() {
-        Insert("INSERT INTO RACK (RKC_DESC) VALUES (@v) RETURNING RK_CODE", "bin (" + word);
-        Assert.Equal("", Get("Type=GetRackList&word=(" + word).Trim());
+        Assert.Equal("", Get("Type=GetRackList&word=%00" + word).Trim());
         string log = System.IO.File.ReadAllText(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../src/ErrorLog.txt"));
-        Assert.Matches(@"Method : GetRackList , Exception: .* Exception Path : /PharmacyStoreAjaxRequest\.aspx\?Type=GetRackList&word=\(" + word, log);
+        Assert.Matches(@"Method : GetRackList , Exception: .* Exception Path : /PharmacyStoreAjaxRequest\.aspx\?Type=GetRackList&word=%00" + word, log);
     }
 }
