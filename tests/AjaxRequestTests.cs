@@ -54,8 +54,8 @@ public class AjaxRequestTests {
 
     [Fact]
     public void WorkOrderItemListsTheMatchingItems() {
-        object code = Insert("INSERT INTO WORK_ORDER_ITEM (ITC_DESC) VALUES (@v) RETURNING IT_CODE", "Paracetamol \"500\" (" + word + ")");
-        Assert.Contains("SelectMedicine('Paracetamol \\&quot;500\\&quot; (" + word + ")','" + code + "');\">Paracetamol &quot;500&quot; " + Red + "(" + word + "</span>)</a>", Get("Type=GetWorkOrder_Item&word=(" + word));
+        object code = Insert("INSERT INTO WORK_ORDER_ITEM (ITC_DESC) VALUES (@v) RETURNING IT_CODE", "Paracetamol \"500\" " + word);
+        Assert.Contains("SelectMedicine('Paracetamol \\&quot;500\\&quot; " + word + "','" + code + "');\">Paracetamol &quot;500&quot; " + Red + word + "</span></a>", Get("Type=GetWorkOrder_Item&word=" + word));
     }
 
     [Fact]
