@@ -28,7 +28,7 @@ public partial class PharmacyStore_PharmacyStoreAjaxRequest : System.Web.UI.Page
             }
 
             foreach (System.Data.DataRow drCode in TermsTemplateList.Rows) {
-                strName.AppendLine("<li><a href=\"javascript:InsertForm('" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(drCode["POC_TEMPLATENAME"].ToString())) + "','" + drCode["PO_SLNO"] + "');\">" + string.Join("<span style='color:red'>" + HttpUtility.HtmlEncode(word.ToString()) + "</span>", Array.ConvertAll(System.Text.RegularExpressions.Regex.Split(drCode["POC_TEMPLATENAME"].ToString(), System.Text.RegularExpressions.Regex.Escape(word), System.Text.RegularExpressions.RegexOptions.IgnoreCase), HttpUtility.HtmlEncode)) + "</a></li>");
+                strName.AppendLine("<li><a href=\"javascript:InsertForm('" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(drCode["POC_TEMPLATENAME"].ToString())) + "','" + drCode["PO_SLNO"] + "');\">" + string.Join("<span style='color:red'>" + HttpUtility.HtmlEncode(word) + "</span>", Array.ConvertAll(System.Text.RegularExpressions.Regex.Split(drCode["POC_TEMPLATENAME"].ToString(), System.Text.RegularExpressions.Regex.Escape(word), System.Text.RegularExpressions.RegexOptions.IgnoreCase), HttpUtility.HtmlEncode)) + "</a></li>");
             }
 
             if (TermsTemplateList.Rows.Count > 0) {
@@ -144,7 +144,7 @@ public partial class PharmacyStore_PharmacyStoreAjaxRequest : System.Web.UI.Page
             System.Data.DataRow[] drShopMedicine = dtShopMedicine.Select();
             strSb.AppendLine("<ul>");
             foreach (System.Data.DataRow drMed in drShopMedicine) {
-                strSb.AppendLine("<li><a style=\"width:60%; float:left\" href='javascript:void(0)' onclick=\"javascript:SelectMedicine('" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(drMed["ITC_DESC"].ToString())) + "','" + Server.UrlEncode(Microsoft.VisualBasic.CompilerServices.Conversions.ToString(drMed["IT_CODE"])) + "');\">" + string.Join("<span style='color:red'>" + HttpUtility.HtmlEncode(Word) + "</span>", Array.ConvertAll(System.Text.RegularExpressions.Regex.Split(drMed["ITC_DESC"].ToString() + "", System.Text.RegularExpressions.Regex.Escape(Word), System.Text.RegularExpressions.RegexOptions.IgnoreCase), HttpUtility.HtmlEncode)) + "</a><i></i> <i style=\"padding-left:10px; float:right\"> </i><div class=\"Clear\"></div> </li>");
+                strSb.AppendLine("<li><a style=\"width:60%; float:left\" href='javascript:void(0)' onclick=\"javascript:SelectMedicine('" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(drMed["ITC_DESC"].ToString())) + "','" + Server.UrlEncode(Microsoft.VisualBasic.CompilerServices.Conversions.ToString(drMed["IT_CODE"])) + "');\">" + string.Join("<span style='color:red'>" + HttpUtility.HtmlEncode(Word) + "</span>", Array.ConvertAll(System.Text.RegularExpressions.Regex.Split(drMed["ITC_DESC"].ToString(), System.Text.RegularExpressions.Regex.Escape(Word), System.Text.RegularExpressions.RegexOptions.IgnoreCase), HttpUtility.HtmlEncode)) + "</a><i></i> <i style=\"padding-left:10px; float:right\"> </i><div class=\"Clear\"></div> </li>");
             }
 
             strSb.AppendLine("</ul>");
